@@ -160,7 +160,10 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
 
 		private void Dispose(bool isDisposing)
 		{
-
+			if (isDisposing && _scoreboard != null)
+			{
+				_scoreboard.Dispose();
+			}
 		}
 
 		public void Dispose()

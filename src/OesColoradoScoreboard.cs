@@ -160,7 +160,8 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
 
         /// <summary>
         /// Only the template item's format and position are used; the other arguments are ignored.
-        /// A null item or an unknown format returns an empty string.
+        /// Text items read as digits, Timer items as a time and Image items as their one digit.
+        /// A null item or any other format returns an empty string.
         /// </summary>
         public string GetDataItem(int sourceToUse, string code, int? index, string options, TemplateDataItem tdi)
         {
@@ -168,10 +169,13 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
             {
                 switch (tdi.Format)
                 {
+                    case TemplateDataFormat.Text:
                     case TemplateDataFormat.DigitsOnly:
                         return GetDigits(tdi.Module, tdi.StartDigit, tdi.DigitCount, -1, -1);
+                    case TemplateDataFormat.Timer:
                     case TemplateDataFormat.Time:
                         return GetTime(tdi.Module, tdi.DigitCount);
+                    case TemplateDataFormat.Image:
                     case TemplateDataFormat.SingleDigit:
                         return GetDigit(tdi.Module, tdi.StartDigit).ToString();
                 }

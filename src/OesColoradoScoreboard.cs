@@ -341,7 +341,10 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
                         {
                             /* Data bit. */
                             int newValue = ~data & 0xF;
-                            if (newValue != _scbd.BoardData[_currentModule].ModuleData[digitPos].Value)
+                            // A leading 1 is kept apart from its low digit, so while it is lit a
+                            // value with the same low digit is still a change.
+                            if (newValue != _scbd.BoardData[_currentModule].ModuleData[digitPos].Value ||
+                                (digitPos <= 3 && _scbd.BoardData[_currentModule].ModuleData[digitPos - 1].Value == 1))
                             {
                                 if (digitPos <= 3)
                                 {
@@ -424,14 +427,14 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
                         buildStr.Append(':');
                     }
 
-                    // Modules 25-30 read from digit 0 skip digits 0 and 2, but count does not
-                    // advance on a skip, so the following digits are read from shifted positions.
+                    // Modules 25-30 read from digit 0 skip digits 0 and 2.
                     if (ModNum >= 25 && ModNum <= 30 && startDigit == 0)
                     {
                         switch (digit)
                         {
                             case 0:
                             case 2:
+                                count++;
                                 continue;
                         }
                     }

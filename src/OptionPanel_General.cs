@@ -69,6 +69,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
 			ComboTimer1.Text = _dlc.Config.GetValue("Oes", "Football Port", "");
 			portParity = (System.IO.Ports.Parity)Enum.Parse(typeof(System.IO.Ports.Parity), _dlc.Config.GetValue("Oes", "Football Port Parity", "None"));
 			ComboTimer1.Enabled = CheckboxTimer1.Checked;
+			SettingsChanged = false;
 		}
 
 		private void CheckboxTimer1_CheckedChanged(object sender, EventArgs e)
@@ -120,6 +121,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
 				portParity = (System.IO.Ports.Parity)dlg.ComboBoxParity.SelectedItem;
 				SettingsChanged = true;
 			}
+			dlg.Dispose();
 		}
 
 		protected override void Dispose(bool disposing)

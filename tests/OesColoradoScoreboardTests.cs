@@ -62,8 +62,21 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball.Tests
 				line.Send(Select(12), Digit(3, 12));
 				Assert.Equal("12", Read(line, pair));
 
-				line.Send(Digit(3, 5));
-				Assert.Equal("5", Read(line, pair));
+				// The same low digit without its leading one.
+				line.Send(Digit(3, 2));
+				Assert.Equal("2", Read(line, pair));
+			}
+		}
+
+		[Fact]
+		public void SplitModuleReadFromDigitZeroSkipsTheLeadingDigits()
+		{
+			var split = new TemplateDataItem("Split", false, "OES Football", "", false, 25, 0, 4, TemplateDataFormat.Text);
+			using (var line = new ControllerLine())
+			{
+				line.Send(Select(25), Digit(1, 4), Digit(3, 7));
+
+				Assert.Equal("47", Read(line, split));
 			}
 		}
 

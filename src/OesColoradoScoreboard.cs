@@ -96,7 +96,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
             set
             {
                 // Events fire only on a change of state. Start fires only when the previous state
-                // is not the enum's zero value, so the first transition to running raises nothing.
+                // is known, so the first transition to running raises nothing.
                 if (value != _currentScoreboardState)
                 {
                     if (value == ScoreboardState.Reset)
@@ -106,7 +106,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
                             ScoreboardReset(this, new EventArgs());
                         }
                     }
-                    else if (value == ScoreboardState.Running && _currentScoreboardState != 0)
+                    else if (value == ScoreboardState.Running && _currentScoreboardState != ScoreboardState.Unknown)
                     {
                         if (ScoreboardStart != null)
                         {
@@ -251,10 +251,10 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
                     if ((data & 0x80) == 0x80)
                     {
                         /* Module select code. */
-                        if (_currentModule == 15)
+                        if (_currentModule == Scoreboard.StatusModule)
                         {
                             // Status module
-                            if (DecPointLit(15, 1))
+                            if (DecPointLit(Scoreboard.StatusModule, 1))
                             {
                                 CurrentScoreboardState = ScoreboardState.Reset;
                             }

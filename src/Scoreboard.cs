@@ -18,7 +18,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
 	/// </summary>
 	internal sealed class Scoreboard
 	{
-		private const int StatusModule = 15;
+		internal const int StatusModule = 15;
 
 		public Scoreboard()
 		{

@@ -470,7 +470,7 @@ namespace Welvanix.DisplayLink.Inputs.OesFootball
         {
             // Two split modules share one physical module starting at 25; module 1 and module 2
             // both map to module 25. Odd modules use digits 1-5 and even modules use digits 6-9.
-            var ModNum = (int) Math.Floor((double) ((module - 1) * 1) / 2) + 25;
+            var ModNum = (int) Math.Floor((double) (module - 1) / 2) + 25;
             int digitOffset = (module % 2) == 0 ? 6 : 0;
             char[] digits = new char[4];
             if (digitOffset == 0)
